@@ -22,6 +22,7 @@ namespace ALLEVEX.Model {
         public async Task<Dictionary<string, string>> GetData()
         {
             string uri = "https://allevex.example/wp-json/api/store_codes";
+            uri = Environment.GetEnvironmentVariable("STORE_CODES_URL") ?? uri;
 
             HttpResponseMessage response = await client.GetAsync(uri).ConfigureAwait(false);
 

@@ -119,4 +119,30 @@ public class WelcomeTests
 		body = "null";
 		Assert.Null(await new StoreCodeFetcher().GetData());
 	}
+
+	[Fact]
+	public void RegisterNewStoreOpensTheSignUpPageInTheBrowser()
+	{
+		Host.Tap(Host.Start(), "Register New Store");
+
+		Assert.Equal("https://calrolia.example/add-store", app::Microsoft.Maui.ApplicationModel.Browser.Opened);
+	}
+
+	[Fact]
+	public void GoAndATapOutsideTheFieldHideTheKeyboard()
+	{
+		var window = Host.Start();
+		var activity = app::Microsoft.Maui.ApplicationModel.Platform.CurrentActivity!;
+		var entry = Host.Views<Entry>(window).Single();
+
+		Host.Type(window, "12");
+		Assert.True(activity.KeyboardShown);
+		entry.SendCompleted();
+		Assert.False(activity.KeyboardShown);
+
+		Host.Type(window, "12");
+		Host.Tap(window);
+		Assert.False(entry.IsFocused);
+		Assert.False(activity.KeyboardShown);
+	}
 }

@@ -40,9 +40,14 @@ public static class Host
 		}
 	}
 
+	public static Page CurrentPage(Window window)
+	{
+		return ((NavigationPage)window.Page!).CurrentPage;
+	}
+
 	public static IEnumerable<T> Views<T>(Window window)
 	{
-		return ((NavigationPage)window.Page!).CurrentPage.GetVisualTreeDescendants().OfType<T>();
+		return CurrentPage(window).GetVisualTreeDescendants().OfType<T>();
 	}
 
 	public static void Type(Window window, string text)

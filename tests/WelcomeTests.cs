@@ -40,8 +40,6 @@ public class WelcomeTests
 		body = Codes;
 	}
 
-	static Page Current(Window window) => ((NavigationPage)window.Page!).CurrentPage;
-
 	static void Submit(Window window, string id)
 	{
 		Host.Type(window, id);
@@ -63,7 +61,7 @@ public class WelcomeTests
 		var window = Host.Start();
 
 		Submit(window, "0042");
-		Assert.IsType<MainPage>(Current(window));
+		Assert.IsType<MainPage>(Host.CurrentPage(window));
 		Assert.Contains("https://store42.example/login", Host.Screen(window));
 		Assert.Equal("https://store42.example/login", Preferences.Get("store_selected", ""));
 
@@ -92,20 +90,20 @@ public class WelcomeTests
 		status = 500;
 		var submitted = Host.Start();
 		Submit(submitted, "0042");
-		Assert.IsType<Welcome>(Current(submitted));
+		Assert.IsType<Welcome>(Host.CurrentPage(submitted));
 		status = 200;
 		Host.Tap(submitted, "Go to Login");
-		Assert.IsType<MainPage>(Current(submitted));
+		Assert.IsType<MainPage>(Host.CurrentPage(submitted));
 
 		status = 500;
 		var resumed = Host.Start();
 		Submit(resumed, "0042");
-		Assert.IsType<Welcome>(Current(resumed));
+		Assert.IsType<Welcome>(Host.CurrentPage(resumed));
 		status = 200;
 		((IWindow)resumed).Resumed();
 		status = 500;
 		Host.Tap(resumed, "Go to Login");
-		Assert.IsType<MainPage>(Current(resumed));
+		Assert.IsType<MainPage>(Host.CurrentPage(resumed));
 		return Task.CompletedTask;
 	}
 

@@ -79,8 +79,9 @@ public partial class Welcome : ContentPage
 	{
 		try
 		{
-			// Blocks on Result, so a failing request arrives wrapped in an AggregateException.
-			storeCodes = new StoreCodeFetcher().GetData().Result;
+			// Waits on Result in a pool thread, so the UI thread stays free and a failing request arrives
+			// wrapped in an AggregateException.
+			storeCodes = await Task.Run(() => new StoreCodeFetcher().GetData().Result);
             Console.WriteLine(Newtonsoft.Json.JsonConvert.SerializeObject(storeCodes));
         } catch (AggregateException e)
 		{

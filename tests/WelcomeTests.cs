@@ -1,6 +1,7 @@
 extern alias app;
 
 using System.Net;
+using System.Reflection;
 using ALLEVEX.Model;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -14,7 +15,7 @@ public class WelcomeTests
 {
 	const string Codes = """{"0042": "https://store42.example/login", "7": "https://store7.example/login"}""";
 	static readonly HttpListener server = new();
-	static int status;
+	static int status, delay;
 	static string body = "";
 
 	static WelcomeTests()
@@ -27,6 +28,7 @@ public class WelcomeTests
 			while (true)
 			{
 				var context = await server.GetContextAsync();
+				await Task.Delay(delay);
 				context.Response.StatusCode = status;
 				using var writer = new StreamWriter(context.Response.OutputStream);
 				writer.Write(body);
@@ -38,6 +40,22 @@ public class WelcomeTests
 	{
 		status = 200;
 		body = Codes;
+		delay = 0;
+	}
+
+	static object? Field(Window window, string name)
+	{
+		return typeof(Welcome).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(Host.CurrentPage(window));
+	}
+
+	// Waits for the download that the page started: "storeCodes" once it is in, "isDisplayAlertShown" once it failed.
+	static async Task Until(Window window, string field)
+	{
+		for (int i = 0; Field(window, field) is null or false; i++)
+		{
+			Assert.True(i < 500, field);
+			await Task.Delay(10);
+		}
 	}
 
 	static void Submit(Window window, string id)
@@ -47,9 +65,11 @@ public class WelcomeTests
 	}
 
 	[Fact]
-	public void StartShowsWelcomeInsideNavigationPage()
+	public void StartShowsWelcomeInsideNavigationPageWithoutWaitingForASlowDownload()
 	{
+		delay = 1000;
 		var window = Host.Start();
+		Assert.Null(Field(window, "storeCodes"));
 
 		Assert.IsType<Welcome>(Assert.IsType<NavigationPage>(window.Page).CurrentPage);
 		Assert.Contains("Enter Store ID", Host.Screen(window));
@@ -59,6 +79,7 @@ public class WelcomeTests
 	public async Task KnownIdOpensItsLoginAndReplacesTheRememberedStore()
 	{
 		var window = Host.Start();
+		await Until(window, "storeCodes");
 
 		Submit(window, "0042");
 		Assert.IsType<MainPage>(Host.CurrentPage(window));
@@ -73,9 +94,10 @@ public class WelcomeTests
 	[Theory]
 	[InlineData(null)]
 	[InlineData("42")]
-	public void EmptyOrUnknownIdIsRejected(string? id)
+	public async Task EmptyOrUnknownIdIsRejected(string? id)
 	{
 		var window = Host.Start();
+		await Until(window, "storeCodes");
 
 		if (id != null)
 			Host.Type(window, id);
@@ -85,26 +107,25 @@ public class WelcomeTests
 
 	// Returns a Task, so that xunit does not wait for the alert that a failed download leaves open.
 	[Fact]
-	public Task FailedDownloadIsRetriedOnSubmitAndOnResume()
+	public async Task FailedDownloadIsRetriedOnSubmitAndOnResume()
 	{
 		status = 500;
 		var submitted = Host.Start();
-		Submit(submitted, "0042");
-		Assert.IsType<Welcome>(Host.CurrentPage(submitted));
+		await Until(submitted, "isDisplayAlertShown");
 		status = 200;
+		Submit(submitted, "0042");
+		await Until(submitted, "storeCodes");
 		Host.Tap(submitted, "Go to Login");
 		Assert.IsType<MainPage>(Host.CurrentPage(submitted));
 
 		status = 500;
 		var resumed = Host.Start();
-		Submit(resumed, "0042");
-		Assert.IsType<Welcome>(Host.CurrentPage(resumed));
+		await Until(resumed, "isDisplayAlertShown");
 		status = 200;
 		((IWindow)resumed).Resumed();
-		status = 500;
-		Host.Tap(resumed, "Go to Login");
+		await Until(resumed, "storeCodes");
+		Submit(resumed, "0042");
 		Assert.IsType<MainPage>(Host.CurrentPage(resumed));
-		return Task.CompletedTask;
 	}
 
 	[Fact]

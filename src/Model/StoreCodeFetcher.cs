@@ -7,11 +7,10 @@ using Newtonsoft.Json;
 namespace ALLEVEX.Model {
     public class StoreCodeFetcher {
 
-        private HttpClient client;
+        private static readonly HttpClient client = new HttpClient();
 
         public StoreCodeFetcher()
         {
-            client = new HttpClient();
 
         }
 

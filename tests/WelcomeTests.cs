@@ -114,6 +114,7 @@ public class WelcomeTests
 		await Until(submitted, "isDisplayAlertShown");
 		status = 200;
 		Submit(submitted, "0042");
+		Assert.IsType<Welcome>(Host.CurrentPage(submitted));
 		await Until(submitted, "storeCodes");
 		Host.Tap(submitted, "Go to Login");
 		Assert.IsType<MainPage>(Host.CurrentPage(submitted));
